@@ -1,0 +1,9 @@
+namespace NanoTools.Views
+{
+    public class StyleUserControl
+    {
+        public StyleUserControl()
+        {
+        }
+    }
+}

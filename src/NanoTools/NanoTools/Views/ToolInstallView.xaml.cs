@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace NanoTools.Views
+{
+    public partial class ToolInstallView : Window
+    {
+        public ToolInstallView()
+        {
+            InitializeComponent();
+        }
+    }
+}
