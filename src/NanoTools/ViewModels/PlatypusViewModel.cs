@@ -1,4 +1,3 @@
-using NanoTools.Common.Extentions;
 using NanoTools.Proc;
 using NanoTools.Views;
 using Prism.Commands;

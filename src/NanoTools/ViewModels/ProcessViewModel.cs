@@ -1,4 +1,3 @@
-using NanoTools.Common.Extentions;
 using NanoTools.Model;
 using NanoTools.Proc;
 using NanoTools.Proc.Utils;

@@ -1,6 +1,5 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Commands;
-using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

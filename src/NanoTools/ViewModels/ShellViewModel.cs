@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using NanoTools.Proc.Approbate;
 using NanoTools.Proc.Models;
 using NanoTools.Views;

@@ -1,6 +1,5 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Commands;
-using Prism.Events;
 using NanoTools.ViewModels.Common;
 using NanoTools.Views;
 using Prism;
@@ -54,7 +53,7 @@ namespace NanoTools.ViewModels
             {
                 var bamAfterFullpath = string.Empty;
 
-                var bamSortCommands = BamSortArgsString(fullpath, ref bamAfterFullpath, "1");
+                var bamSortCommands = BamSortArgsString(fullpath, out bamAfterFullpath, "1");
 
                 var vcfFullpath = ExecuteProc.WindowsPath2LinuxPath(Path.Combine(dat.OutDirectory, Path.GetFileNameWithoutExtension(fullpath) + ".vcf"));
 

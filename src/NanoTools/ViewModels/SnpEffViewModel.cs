@@ -1,6 +1,5 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Commands;
-using Prism.Events;
 using System.Collections.ObjectModel;
 using System.IO;
 using NanoTools.ViewModels.Common;

@@ -4,7 +4,6 @@ using Prism.Commands;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using NanoTools.Common;
 using NanoTools.Views;
 
 namespace NanoTools.ViewModels

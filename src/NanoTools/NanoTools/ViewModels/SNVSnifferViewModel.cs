@@ -10,7 +10,6 @@ using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Commands;
 using NanoTools.ViewModels.Common;
-using NanoTools.Datas;
 using NanoTools.Models;
 using NanoTools.Views;
 using NanoTools.Proc;
@@ -175,8 +174,8 @@ namespace NanoTools.ViewModels
                 string inBAMsubFullpath = ExecuteProc.WindowsPath2LinuxPath(input);
                 string outBAMsubFullpath = string.Empty;
                 string outVcfFullpath = ExecuteProc.WindowsPath2LinuxPath(System.IO.Path.Combine(dat.OutDirectory, System.IO.Path.GetFileNameWithoutExtension(inBAMsubFullpath) + ".vcf"));
-                string bamsortcommand = BamSortArgsString(inBAMsubFullpath, ref outBAMsubFullpath, "1");
-                string samtoolscommand = SamHeaderArgsString(outBAMsubFullpath, ref outPileClustFullpath);
+                string bamsortcommand = BamSortArgsString(inBAMsubFullpath, out outBAMsubFullpath, "1");
+                string samtoolscommand = SamHeaderArgsString(outBAMsubFullpath, out outPileClustFullpath);
                 commands.Add(bamsortcommand);
                 commands.Add(samtoolscommand);
                 commands.Add(SNVSnifferCommandArgsString(outBAMsubFullpath, outPileClustFullpath, outVcfFullpath));

@@ -1,4 +1,3 @@
-using NanoTools.Datas;
 using NanoTools.Models;
 using NanoTools.Proc;
 using Prism.Commands;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using NanoTools.Model;
@@ -514,7 +514,7 @@ namespace NanoTools.ViewModels.Common
         }
 
         //convert bam to sorted bam
-        protected string BamSortArgsString(string bamFile, ref string outbam, string cpuCores = "1")
+        protected string BamSortArgsString(string bamFile, out string outbam, string cpuCores = "1")
         {
             int.TryParse(cpuCores, out int cpu);
             outbam = ExecuteProc.WindowsPath2LinuxPath(Path.Combine(Path.GetDirectoryName(bamFile), Path.GetFileNameWithoutExtension(bamFile) + "_sorted.bam" ));
@@ -545,7 +545,7 @@ namespace NanoTools.ViewModels.Common
         }
 
         //extract header file of bam
-        protected string SamHeaderArgsString(string bamFile, ref string samHeader)
+        protected string SamHeaderArgsString(string bamFile, out string samHeader)
         {
             bamFile = ExecuteProc.WindowsPath2LinuxPath(bamFile);
             samHeader = ExecuteProc.WindowsPath2LinuxPath(Path.Combine(Path.GetDirectoryName(bamFile), Path.GetFileNameWithoutExtension(bamFile) + "_header.sam"));

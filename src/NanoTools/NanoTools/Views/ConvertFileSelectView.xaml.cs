@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace NanoTools.Views
+{
+    public partial class ConvertFileSelectView : UserControl
+    {
+        public ConvertFileSelectView()
+        {
+            InitializeComponent();
+        }
+    }
+}
