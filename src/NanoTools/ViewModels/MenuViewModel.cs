@@ -51,6 +51,7 @@ namespace NanoTools.ViewModels
                 return;
 
             var model = new InitScreenViewModel();
+            model.OnloadViewImplement();
             var license_win = new InitScreenView
             {
                 DataContext = model

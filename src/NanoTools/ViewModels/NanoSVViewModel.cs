@@ -31,6 +31,7 @@ namespace NanoTools.ViewModels
         }
         public override void ProcExecuteImplement()
         {
+            dat.IsDetect = true;
             dat.ProcViewDetectCommands = "NanoSV \n  Threads : " + selectedCpuCores + "\n";
             dat.OutDirectory = Path.Combine(SaveDir, "vcfs");
             BatchProcess();

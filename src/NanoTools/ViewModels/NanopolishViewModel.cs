@@ -72,7 +72,7 @@ namespace NanoTools.ViewModels
                 var outWinDir = Path.Combine(dat.OutDirectory, Path.GetFileNameWithoutExtension(path) + ".fastq");
                 var outLinuxDir = ExecuteProc.WindowsPath2LinuxPath(outWinDir);
                 commands.Add(
-                    PoretoolsCommandArgsString(Fast5DirectoryCommandLinuxStr(path), outLinuxDir));
+                    NanopolishCommandArgsString(Fast5DirectoryCommandLinuxStr(path), outLinuxDir));
             }
             dat.Commands = commands.ToArray();
         }

@@ -239,6 +239,7 @@ namespace NanoTools.ViewModels
                 if (dat.IsDetect)
                 {
                     vcfsTdb = new List<string>();
+                    if (!dat.IsMapping) bamsTdb = dat.BamFullpaths.ToList();
                     switch (dat.DetectTool)
                     {
                         case "NanoSV":
@@ -262,6 +263,7 @@ namespace NanoTools.ViewModels
                 }
                 if (dat.IsAnnotate)
                 {
+                    if (!dat.IsDetect) vcfsTdb = dat.VcfFullpaths.ToList();
                     switch (dat.AnnotateTool)
                     {
                         case "snpEff":

@@ -10,32 +10,32 @@ namespace NanoTools.ViewModels
         {                       
             ConvertFastqViewCommand = new DelegateCommand(() =>
             {
-                IsFlow = false;
+                dat.IsFlow = false;
                 ClearMessage();
                 NextView(nameof(ConvertFileSelectView));               
             });
 
             AssemblyViewCommand = new DelegateCommand(() =>
             {
-                IsFlow = false;
+                dat.IsFlow = false;
                 ClearMessage();
                 NextView(nameof(AssemblyFileSelectView));
             });
 
             MappingViewCommand = new DelegateCommand(() => {
-                IsFlow = false;
+                dat.IsFlow = false;
                 ClearMessage();
                 NextView(nameof(MappingFileSelectView));
             });
 
             DetectViewCommand = new DelegateCommand(() => {
-                IsFlow = false;
+                dat.IsFlow = false;
                 ClearMessage();
                 NextView(nameof(DetectFileSelectView));
             });
 
             AnnotationViewCommand = new DelegateCommand(() => {
-                IsFlow = false;
+                dat.IsFlow = false;
                 NextView(nameof(AnnotationFileSelectView));
             });
 

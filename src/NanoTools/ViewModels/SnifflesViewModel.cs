@@ -37,6 +37,7 @@ namespace NanoTools.ViewModels
 
         public override void ProcExecuteImplement()
         {
+            dat.IsDetect = true;
             dat.ProcViewDetectCommands = "Sniffles \n  Threads : " + selectedCpuCores + "\n";
 
             dat.OutDirectory = Path.Combine(SaveDir, "vcfs");

@@ -191,7 +191,7 @@ namespace NanoTools.ViewModels
         public override string BackViewName()
         {
             if (dat.IsFlow) return WorkFlowBackView();
-            return nameof(MappingFileSelectView);
+            return nameof(DetectFileSelectView);
         }
     }
 }

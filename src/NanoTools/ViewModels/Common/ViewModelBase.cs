@@ -116,7 +116,7 @@ namespace NanoTools.ViewModels.Common
         protected void NextView(string nextView)
         {
             //遷移先にデータを渡すための準備
-            dat.FromViewName = this.GetType().Name;
+            dat.FromViewName = this.GetType().Name.Replace("Model", "");
             var parameters = new NavigationParameters();
             parameters.Add("Parameters", dat);
 
