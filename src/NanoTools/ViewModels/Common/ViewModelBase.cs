@@ -308,7 +308,7 @@ namespace NanoTools.ViewModels.Common
             args.Add("extract");
             args.Add("-q");
             if (!string.IsNullOrWhiteSpace(dat.NanopolishType)) args.Add(" -t " + dat.NanopolishType);
-            args.Add(fast5path + "/*/*");
+            args.Add(fast5path);
             args.Add("-o " + outFastqPath);
 
             return string.Join(" ", args);
