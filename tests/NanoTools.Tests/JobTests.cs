@@ -212,5 +212,99 @@ namespace NanoTools.Tests
                     navigation.At<ProcessViewModel>().dat.Commands);
             }
         }
+    
+
+        //ワークフロー: SelectView で選んだ画面を順にたどり、実行画面が全体のコマンドを組み立てる
+        //(最後のツール画面の Next は保存フォルダのダイアログを出すので、選んだフォルダを入れて NextExecute を呼ぶ)
+        private SelectViewModel OpenWorkflow()
+        {
+            navigation.OpenSideMenu().SelectViewCommand.Execute(null);
+            return navigation.At<SelectViewModel>();
+        }
+
+        private string[] RunLastScreen(NanoTools.ViewModels.Common.ViewModelBase last)
+        {
+            last.dat.SaveDirectory = samples.SaveFolder;
+            last.NextExecute();
+            return navigation.At<ProcessViewModel>().dat.Commands;
+        }
+
+        private string Saved(string file) => samples.SaveFolder + "/" + file;
+
+        private string SnpEffCommand(string vcf, string annotated) =>
+            ToolsUtil.JavaPath + " -Xmx4g -jar " + ToolsUtil.SnpEffPath + " GRCh38.86 " + vcf + " > " + annotated;
+
+        [Fact]
+        public void WorkflowFromConvert()
+        {
+            var select = OpenWorkflow(); //poretools, GraphMap, SNVSniffer
+            select.NextCommand.Execute(null);
+            var files = navigation.At<ConvertFileSelectViewModel>();
+            files.Folders = new ObservableCollection<string> { Fast5 };
+            files.ConvertFileSelectNextCommand.Execute(null);
+            navigation.At<PoretoolsViewModel>().PoretoolsNextCommand.Execute(null);
+            var graphMap = navigation.At<GraphMapViewModel>();
+            samples.ChooseReference(graphMap);
+            graphMap.GraphMapNextCommand.Execute(null);
+
+            Assert.Equal(new[] {
+                ToolsUtil.PoretoolsPath + " fastq " + Fast5 + "  >  " + Saved("fastq/run1.fastq"),
+                ToolsUtil.GraphmapPath + " align -t 2 -r " + samples.Reference + " --fly-index --evalue 0.001 -d " + Saved("fastq/run1.fastq") + " -o " + Saved("mapping/run1.sam"),
+                ToolsUtil.SamtoolsPath + "  view  -o " + Saved("mapping/run1.bam") + "  -Sb " + Saved("mapping/run1.sam"),
+                ToolsUtil.SamtoolsPath + "  sort  " + Saved("mapping/run1.bam") + "  -o " + Saved("mapping/run1_sorted.bam"),
+                ToolsUtil.SamtoolsPath + "  view -H  " + Saved("mapping/run1_sorted.bam") + "  -o  " + Saved("mapping/run1_sorted_header.sam"),
+                ToolsUtil.SNVSnifferPath + " snp -f 2 " + Saved("mapping/run1_sorted_header.sam") + " -g " + samples.Reference + " -o " + Saved("vcfs/run1.vcf") + " " + Saved("mapping/run1_sorted.bam") },
+                RunLastScreen(navigation.At<SNVSnifferViewModel>()));
+        }
+
+        [Fact]
+        public void WorkflowFromDetect()
+        {
+            using (var tools = new ToolsFolder())
+            {
+                tools.CreateFolder(Path.GetDirectoryName(ToolsUtil.SnpEffPath) + "/data/GRCh38.86");
+                var select = OpenWorkflow();
+                select.IsConvert = false;
+                select.IsMapping = false;
+                select.SelectedDetect = "Sniffles";
+                select.IsAnnotate = true;
+                select.NextCommand.Execute(null);
+                var files = navigation.At<DetectFileSelectViewModel>();
+                files.BamFiles = Samples.Files("/data/a.bam");
+                files.DetectFileSelectNextCommand.Execute(null);
+                navigation.At<SnifflesViewModel>().SnifflesNextCommand.Execute(null);
+                var snpEff = navigation.At<SnpEffViewModel>();
+                snpEff.SelectedSnpEffData = "GRCh38.86";
+
+                Assert.Equal(new[] {
+                    SortCommand,
+                    ToolsUtil.SamtoolsPath + "  index  /data/a_sorted.bam",
+                    ToolsUtil.SnifflesPath + " -t 2 -m /data/a_sorted.bam -v " + Saved("vcfs/a.vcf"),
+                    SnpEffCommand(Saved("vcfs/a.vcf"), Saved("annotate/a_annotate.vcf")) },
+                    RunLastScreen(snpEff));
+            }
+        }
+
+        [Fact]
+        public void WorkflowFromAnnotate()
+        {
+            using (var tools = new ToolsFolder())
+            {
+                tools.CreateFolder(Path.GetDirectoryName(ToolsUtil.SnpEffPath) + "/data/GRCh38.86");
+                var select = OpenWorkflow();
+                select.IsConvert = false;
+                select.IsMapping = false;
+                select.IsDetect = false;
+                select.IsAnnotate = true;
+                select.NextCommand.Execute(null);
+                var files = navigation.At<AnnotationFileSelectViewModel>();
+                files.VcfFiles = Samples.Files("/data/a.vcf");
+                files.AnnotationFileSelectNextCommand.Execute(null);
+                var snpEff = navigation.At<SnpEffViewModel>();
+                snpEff.SelectedSnpEffData = "GRCh38.86";
+
+                Assert.Equal(new[] { SnpEffCommand("/data/a.vcf", Saved("annotate/a_annotate.vcf")) }, RunLastScreen(snpEff));
+            }
+        }
     }
 }
