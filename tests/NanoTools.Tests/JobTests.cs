@@ -88,10 +88,13 @@ namespace NanoTools.Tests
         }
 
         [Fact]
-        public void BwaMapping()
+        public void BwaMappingAfterTheWorkflowScreen()
         {
-            navigation.OpenSideMenu().MappingViewCommand.Execute(null);
+            var side = navigation.OpenSideMenu();
+            side.SelectViewCommand.Execute(null);
+            side.MappingViewCommand.Execute(null);
             var files = navigation.At<MappingFileSelectViewModel>();
+            Assert.True(files.IsCheckEnable); //ワークフローでないのでツールを選べる
             files.FastqFiles = Samples.Files("/data/a.fastq");
             files.SelectedTool = "BWA";
             files.MappingFileSelectNextCommand.Execute(null);
@@ -182,6 +185,9 @@ namespace NanoTools.Tests
         public void SNVSnifferDetect()
         {
             var snvSniffer = DetectTool<SNVSnifferViewModel>("SNVSniffer");
+            snvSniffer.SNVSnifferBackCommand.Execute(null);
+            navigation.At<DetectFileSelectViewModel>().DetectFileSelectNextCommand.Execute(null); //選んだファイルは残っている
+            Assert.Same(snvSniffer, navigation.Current);
             samples.ChooseReference(snvSniffer);
             snvSniffer.MinCover = "5";
             snvSniffer.NextExecute();
@@ -208,7 +214,7 @@ namespace NanoTools.Tests
                 snpEff.SelectedSnpEffData = "GRCh38.86";
                 snpEff.NextExecute();
 
-                Assert.Equal(new[] { ToolsUtil.JavaPath + " -Xmx4g -jar " + ToolsUtil.SnpEffPath + " GRCh38.86 /data/a.vcf > " + Samples.Documents("annotate/a_GRCh38.86_.vcf") },
+                Assert.Equal(new[] { SnpEffCommand("/data/a.vcf", Samples.Documents("annotate/a_GRCh38.86_.vcf")) },
                     navigation.At<ProcessViewModel>().dat.Commands);
             }
         }
