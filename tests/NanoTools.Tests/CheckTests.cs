@@ -1,6 +1,8 @@
+using NanoTools.Proc.Models;
 using NanoTools.ViewModels;
 using NanoTools.ViewModels.Common;
 using System.Collections.ObjectModel;
+using System.IO;
 using Xunit;
 
 namespace NanoTools.Tests
@@ -42,16 +44,26 @@ namespace NanoTools.Tests
             AssertStopped(new PoretoolsViewModel { MinLength = "ten" }, "MinLength");
             AssertStopped(new PlatypusViewModel { MinReads = "two" }, "MinReads");
             AssertStopped(new SNVSnifferViewModel { MinCover = "1.5", MinAlleleFreq = "0.2", Pvalue = "p" }, "MinCover", "Pvalue");
-            var graphMap = new GraphMapViewModel { Evalue = "e", ReferenceFasta = samples.Reference };
+            var graphMap = new GraphMapViewModel { Evalue = "e", dat = new CommonDat() };
+            samples.ChooseReference(graphMap);
             AssertStopped(graphMap, "Evalue");
             Assert.Null(graphMap.GetErrors("ReferenceFasta"));
         }
 
         [Fact]
-        public void MappingNeedsAnExistingReference()
+        public void ReferenceScreensNeedAnExistingReference()
         {
             AssertStopped(new BwaViewModel(), "ReferenceFasta");
-            AssertStopped(new GraphMapViewModel { ReferenceFasta = samples.Reference + ".missing" }, "ReferenceFasta");
+            var gone = Path.Combine(samples.Root, "gone.fasta");
+            File.WriteAllText(gone, ">chr1\nACGT\n");
+            var screens = new ViewModelBase[] { new BwaViewModel(), new GraphMapViewModel(), new PlatypusViewModel(), new SNVSnifferViewModel() };
+            foreach (var screen in screens)
+            {
+                screen.dat = new CommonDat();
+                samples.ChooseReference(screen, gone);
+            }
+            File.Delete(gone); //選んだ後で消えた参照配列
+            foreach (var screen in screens) AssertStopped(screen, "ReferenceFasta");
         }
 
         [Fact]

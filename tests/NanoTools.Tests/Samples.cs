@@ -38,12 +38,14 @@ namespace NanoTools.Tests
             return new ObservableCollection<SelectFilePath>(paths.Select(p => new SelectFilePath { FullPath = p, FileName = Path.GetFileName(p) }));
         }
 
-        //参照配列のダイアログが選んだときと同じにする
-        internal void ChooseReference(ViewModelBase viewModel)
+        //参照配列のダイアログ (SelectReference) が選んだときと同じにする: 画面にはファイル名、dat にはフルパス。
+        //カレントフォルダは参照配列のフォルダではない
+        internal void ChooseReference(ViewModelBase viewModel, string reference = null)
         {
-            viewModel.ReferenceFasta = Reference;
-            viewModel.dat.ReferenceFasta = Reference;
-            viewModel.dat.ReferenceFastaLinuxPath = ExecuteProc.WindowsPath2LinuxPath(Reference);
+            reference = reference ?? Reference;
+            viewModel.ReferenceFasta = Path.GetFileName(reference);
+            viewModel.dat.ReferenceFasta = reference;
+            viewModel.dat.ReferenceFastaLinuxPath = ExecuteProc.WindowsPath2LinuxPath(reference);
         }
 
         public void Dispose()

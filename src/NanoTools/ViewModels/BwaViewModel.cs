@@ -41,7 +41,7 @@ namespace NanoTools.ViewModels
                     {
                         AddError(ReferenceFastaName, "Required Reference fasta-file. plsease select mapping reference. ");
                     }
-                    else if (!System.IO.File.Exists(this.ReferenceFasta))
+                    else if (!System.IO.File.Exists(dat.ReferenceFasta))
                     {
                         AddError(ReferenceFastaName, "Not found file. plsease select mapping reference. ");
                     }

@@ -52,7 +52,7 @@ namespace NanoTools.ViewModels
                     {
                         AddError(ReferenceFastaName, "Required Reference fasta-file. plsease select mapping reference. ");
                     }
-                    else if (!File.Exists(this.ReferenceFasta))
+                    else if (!File.Exists(dat.ReferenceFasta))
                     {
                         AddError(ReferenceFastaName, "Not found file. plsease select mapping reference. ");
                     }

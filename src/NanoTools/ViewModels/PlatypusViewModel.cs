@@ -28,6 +28,7 @@ namespace NanoTools.ViewModels
         public override void CheckParameterImplement()
         {
             PlatypusValidateProperty(MinReadsName, MinReads);
+            PlatypusValidateProperty(ReferenceFastaName, ReferenceFasta);
         }
         protected void PlatypusValidateProperty(string propertyName, Object value)
         {
@@ -54,7 +55,7 @@ namespace NanoTools.ViewModels
                         AddError(ReferenceFastaName,"Required Reference fasta-file. plsease select fasta-file ");
                         return;
                     }
-                    if (!File.Exists(ReferenceFasta))
+                    if (!File.Exists(dat.ReferenceFasta))
                     {
                         AddError(ReferenceFastaName,"Not found file. plsease select select fasta-file. ");
                         return;

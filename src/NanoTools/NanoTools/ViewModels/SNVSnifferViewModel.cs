@@ -53,6 +53,7 @@ namespace NanoTools.ViewModels
             SNVSnifferValidateProperty(MinCoverName, MinCover);
             SNVSnifferValidateProperty(MinAlleleFreqName, MinAlleleFreq);
             SNVSnifferValidateProperty(PvalueName, Pvalue);
+            SNVSnifferValidateProperty(ReferenceFastaName, ReferenceFasta);
         }
 
         protected void SNVSnifferValidateProperty(string propertyName, Object value)
@@ -128,7 +129,7 @@ namespace NanoTools.ViewModels
                         {
                             AddError(ReferenceFastaName, "Required Reference fasta-file. plsease select fasta-file ");
                         }
-                        else if (!File.Exists(ReferenceFasta))
+                        else if (!File.Exists(dat.ReferenceFasta))
                         {
                             AddError(ReferenceFastaName, "Not found file. plsease select select fasta-file. ");
                         }
