@@ -51,21 +51,27 @@ namespace NanoTools.Tests
         }
 
         [Fact]
-        public async Task CancelStopsTheRunningCommandAndTheRun()
+        public async Task CancelStopsEverythingTheRunningCommandStartedAndTheRun()
         {
+            var file = Path.Combine(Path.GetTempPath(), "nanotools-tests-" + Guid.NewGuid().ToString("N"));
+            var sleep = "sleep 30." + new Random().Next(100000, 999999); //このテストだけのプロセス
+            var step = sleep + " > " + file + "; echo after";
             var progress = new RecordingProgress();
-            var proc = new ProcBase(progress, new CommonDat { Commands = new[] { "sleep 30", "echo never" } });
+            var proc = new ProcBase(progress, new CommonDat { Commands = new[] { step, "echo never" } });
 
             var run = proc.ProcessStart();
-            while (!progress.Messages.Contains("$ sleep 30")) await Task.Delay(10);
+            while (!File.Exists(file)) await Task.Delay(10);
             proc.cancellationTokenSource.Cancel(false);
 
-            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(5000)));
             await run;
             Assert.Equal("Cancelled.", progress.Messages.Last());
+            Assert.DoesNotContain("after", progress.Messages);
             Assert.DoesNotContain("$ echo never", progress.Messages);
+            Assert.Equal("", ExecuteProc.ExecCommandPlain("pgrep -fx '" + sleep + "'", null));
+            File.Delete(file);
             File.Delete(Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs"))
-                .Single(f => File.ReadAllText(f).Contains("$ sleep 30")));
+                .Single(f => File.ReadAllText(f).Contains("$ " + step)));
         }
 
         [Theory]
