@@ -9,4 +9,4 @@ bash.exe -c "cd /tmp && wget -q https://github.com/samtools/samtools/releases/do
 bash.exe -c "cd ~/nanotools && git clone https://github.com/andyrimmer/Platypus.git && cd Platypus && C_INCLUDE_PATH=$HOME/nanotools/samtools/include LIBRARY_PATH=$HOME/nanotools/samtools/lib make"
 bash.exe -c "cd /tmp && git clone https://github.com/isovic/graphmap.git && cd graphmap && make modules && make && cp bin/Linux-x64/graphmap ~/nanotools/bin/graphmap"
 bash.exe -c "cd /tmp && wget -q -O SNVSniffer.tar.gz https://sourceforge.net/projects/snvsniffer/files/latest/download && mkdir -p SNVSniffer && tar xzf SNVSniffer.tar.gz -C SNVSniffer && cp $(find SNVSniffer -type f -name SNVSniffer | head -n 1) ~/nanotools/bin/SNVSniffer"
-bash.exe -c "cd ~/nanotools && wget -q https://snpeff.blob.core.windows.net/versions/snpEff_latest_core.zip && unzip -o snpEff_latest_core.zip && rm snpEff_latest_core.zip"
+bash.exe -c "cd ~/nanotools && wget -q https://snpeff.blob.core.windows.net/versions/snpEff_v4_3t_core.zip && unzip -o snpEff_v4_3t_core.zip && rm snpEff_v4_3t_core.zip"

@@ -13,7 +13,7 @@ namespace NanoTools.Proc.Utils
             if (File.Exists(shortcut)) return;
 
             var exe = Assembly.GetEntryAssembly().Location;
-            File.WriteAllText(shortcut, "[InternetShortcut]\r\nURL=" + new Uri(exe).AbsoluteUri + "\r\nIconFile=" + exe + "\r\nIconIndex=0\r\n");
+            File.WriteAllText(shortcut, "[InternetShortcut]\r\nURL=" + new Uri(exe).AbsoluteUri + "\r\nIconFile=" + exe + "\r\nIconIndex=0\r\nWorkingDirectory=" + Path.GetDirectoryName(exe) + "\r\n");
         }
     }
 }
