@@ -9,6 +9,7 @@ namespace NanoTools.Tests
 {
     //一つの解析ごとに、サイドメニューからファイル選択・ツールの画面を経て実行画面が持つコマンドまで
     //(ツール画面の Next は保存フォルダのダイアログを出すので、その後と同じ道の NextExecute を呼ぶ)
+    [Collection("CurrentDirectory")] //カレントフォルダを変えるテストは同時に走らせない
     public class JobTests : IClassFixture<Samples>
     {
         private readonly Samples samples;
@@ -311,6 +312,17 @@ namespace NanoTools.Tests
 
                 Assert.Equal(new[] { SnpEffCommand("/data/a.vcf", Saved("annotate/a_annotate.vcf")) }, RunLastScreen(snpEff));
             }
+        }
+
+        [Fact]
+        public void CloseTakesTheScreenOutOfTheMainRegion()
+        {
+            navigation.OpenSideMenu().AssemblyViewCommand.Execute(null);
+            var files = navigation.At<AssemblyFileSelectViewModel>();
+            files.CloseCommand.Execute(null);
+
+            Assert.Null(navigation.Current);
+            Assert.False(files.KeepAlive);
         }
     }
 }

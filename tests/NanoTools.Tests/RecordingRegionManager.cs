@@ -9,8 +9,9 @@ using Xunit;
 namespace NanoTools.Tests
 {
     //Prism のナビゲーションの代わり (本物は画面が要る)。RequestNavigate を記録し、
-    //view model を名前の規約 (XView -> XViewModel) で作って OnNavigatedTo を呼ぶ。一度作った view model は使い回す
-    class RecordingRegionManager : IRegionManager
+    //view model を名前の規約 (XView -> XViewModel) で作って OnNavigatedTo を呼ぶ。一度作った view model は使い回す。
+    //メインの領域 (Regions["MainRegion"]) には view の代わりにその view model を置く
+    class RecordingRegionManager : IRegionManager, IRegionCollection, IRegion
     {
         private readonly Dictionary<string, ViewModelBase> viewModels = new Dictionary<string, ViewModelBase>();
 
@@ -18,7 +19,16 @@ namespace NanoTools.Tests
 
         public ViewModelBase Current { get; private set; }
 
-        public IRegionCollection Regions => throw new NotSupportedException();
+        public IRegionCollection Regions => this;
+
+        IRegion IRegionCollection.this[string regionName] => regionName == "MainRegion" ? this : throw new NotSupportedException();
+
+        IEnumerable<object> IRegion.ActiveViews => Current == null ? new object[0] : new object[] { Current };
+
+        void IRegion.Deactivate(object view)
+        {
+            if (view == Current) Current = null;
+        }
 
         public void RequestNavigate(string regionName, string source, NavigationParameters navigationParameters)
         {

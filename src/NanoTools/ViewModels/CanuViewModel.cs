@@ -79,7 +79,7 @@ namespace NanoTools.ViewModels
                     }
                     else
                     {
-                        var regex = new Regex("(?<Len>^[0-9]+(\\.[0-9]*)?)(?<Unit>[k|m|g]$)", RegexOptions.IgnoreCase);
+                        var regex = new Regex("(?<Len>^[0-9]+(\\.[0-9]*)?)(?<Unit>[kmg]$)", RegexOptions.IgnoreCase);
                         var match = regex.Match(genomeStr);
 
                         if (!match.Success)

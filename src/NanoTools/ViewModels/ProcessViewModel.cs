@@ -95,32 +95,39 @@ namespace NanoTools.ViewModels
 
         private async Task ProcessAsync()
         {
-            
-            IsCancelEnable = true;
-            IsBacklEnable = false;
-            IsExecuteEnable = false;
-            if (!Directory.Exists(SaveDirectory)) Directory.CreateDirectory(SaveDirectory);
-            if (!Directory.Exists(dat.OutDirectory)) Directory.CreateDirectory(dat.OutDirectory);
+            try
+            {
+                IsCancelEnable = true;
+                IsBacklEnable = false;
+                IsExecuteEnable = false;
+                if (!Directory.Exists(SaveDirectory)) Directory.CreateDirectory(SaveDirectory);
+                if (!Directory.Exists(dat.OutDirectory)) Directory.CreateDirectory(dat.OutDirectory);
 
-            progress = new Progress<ProgressInfo>(e => {
-                Progressstate = e.Value;
+                progress = new Progress<ProgressInfo>(e => {
+                    Progressstate = e.Value;
+                    Message = e.Message;
+                });
+
+                IsCancelEnable = true;
+                IsExecuteEnable = false;
+                IsBacklEnable = false;
+
+                proc = new ProcBase(progress, dat);
+                await proc.ProcessStart();
+
+                await ProceedProcess();
+            }
+            catch (Exception e)
+            {
+                //失敗しても画面に知らせて、実行を終わらせる
                 Message = e.Message;
-            });
-
-            IsCancelEnable = true;
-            IsExecuteEnable = false;
-            IsBacklEnable = false;
-
-            proc = new ProcBase(progress, dat);
-            await proc.ProcessStart();
-
-            await ProceedProcess();
+            }
 
             CallEndProc();
         }
 
         private async Task ProceedProcess() {
-            if (dat.IsNanoporeIndex) {
+            if (dat.IsNanoporeIndex && !proc.cancellationTokenSource.IsCancellationRequested) {
                 dat.IsConvert = false;
                 IsNanoporeIndexProcCompleted = true;
                 var proceedFastqs = new List<string>();
@@ -159,7 +166,7 @@ namespace NanoTools.ViewModels
         protected void CallEndProc()
         {
             var ret = MessageBox.Show("処理が終了しました。", "Process end.");
-            System.Diagnostics.Process.Start(dat.OutDirectory);
+            if (Directory.Exists(dat.OutDirectory)) System.Diagnostics.Process.Start(dat.OutDirectory);
 
             IsCancelEnable = false;
             IsExecuteEnable = false;

@@ -23,7 +23,7 @@ namespace NanoTools.ViewModels
 
         public SnpEffDownloadViewModel()
         {
-            var lines = ReadFile.File2Array(Path.Combine(Directory.GetCurrentDirectory(), "data", "snpeff.databases.txt"));
+            var lines = ReadFile.File2Array(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "snpeff.databases.txt"));
 
             _snpEffDbList = new List<SnpEffDatabaseInfo>();
             foreach (var line in lines)
@@ -164,12 +164,14 @@ namespace NanoTools.ViewModels
             Process p = new Process();
             p.StartInfo = new ProcessStartInfo("https://sourceforge.net/projects/snpeff/files/databases/v4_3/");
             p.Start();
+            p.Dispose();
         }
         
         public override void CheckParameterImplement()
         {
             if (selectSnpEffName == null || string.IsNullOrWhiteSpace(SelectSnpEffName.Genome))
                 AddError(nameof(SelectSnpEffName),"not found database name");
+            else RemoveError(nameof(SelectSnpEffName));
         }
 
         public override void ProcExecuteImplement()
@@ -190,12 +192,12 @@ namespace NanoTools.ViewModels
             try
             {
                 await Task.Run(() => status = ExecuteProc.ExecCommandPlain(args, null));
-                CallProcEnd();
             }
             catch (Exception e)
             {
                 status = e.Message;
             }
+            CallProcEnd();
 
             PlainLog = status;
 

@@ -31,6 +31,7 @@ namespace NanoTools.ViewModels
             System.Diagnostics.Process docp = new System.Diagnostics.Process();
             docp.StartInfo = new System.Diagnostics.ProcessStartInfo(docPath);
             docp.Start();
+            docp.Dispose();
         }
 
         private void OpenMsUrl()
@@ -38,12 +39,14 @@ namespace NanoTools.ViewModels
             System.Diagnostics.Process MSp = new System.Diagnostics.Process();
             MSp.StartInfo = new System.Diagnostics.ProcessStartInfo("https://docs.microsoft.com/ja-jp/windows/wsl/install-win10/");
             MSp.Start();
+            MSp.Dispose();
         }
         private void OpenWfUrl()
         {
             System.Diagnostics.Process Wfp = new System.Diagnostics.Process();
             Wfp.StartInfo = new System.Diagnostics.ProcessStartInfo("http://www.vendor.example/");
             Wfp.Start();
+            Wfp.Dispose();
         }
         public WslInstallViewModel()
         {

@@ -35,7 +35,7 @@ namespace NanoTools.ViewModels.Common
             CloseCommand = new DelegateCommand(() =>
             {
                 this.KeepAlive = false;
-                var view = RegionManager.Regions["MainRegion"].ActiveViews.Where(x => MvvmHelpers.GetImplementerFromViewOrViewModel<MenuViewModel>(x) == this).First();
+                var view = RegionManager.Regions["MainRegion"].ActiveViews.Where(x => MvvmHelpers.GetImplementerFromViewOrViewModel<ViewModelBase>(x) == this).First();
                 RegionManager.Regions["MainRegion"].Deactivate(view);
             });
         }
@@ -179,7 +179,7 @@ namespace NanoTools.ViewModels.Common
                     SaveDir = dialog.FileName;
                     dat.SaveDirectory = SaveDir;
                     DirectoryInfo directoryInfo = new DirectoryInfo(SaveDir);
-                    Properties.Settings.Default.saveDir = directoryInfo.Parent.FullName;
+                    Properties.Settings.Default.saveDir = (directoryInfo.Parent ?? directoryInfo).FullName;
                     Properties.Settings.Default.Save();
 
                     //一連フローに含んでいたら、次の処理をセットする
@@ -878,7 +878,7 @@ namespace NanoTools.ViewModels.Common
         {
             get
             {
-                selectedDir = string.IsNullOrWhiteSpace(selectedDir) ? Path.Combine(@"C:\Users", Environment.UserName, "Documents") : Properties.Settings.Default.selectDir;
+                selectedDir = string.IsNullOrWhiteSpace(Properties.Settings.Default.selectDir) ? Path.Combine(@"C:\Users", Environment.UserName, "Documents") : Properties.Settings.Default.selectDir;
                 return selectedDir ;
             }
             set

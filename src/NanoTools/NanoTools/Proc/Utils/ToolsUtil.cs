@@ -3,7 +3,7 @@ namespace NanoTools.Proc.Utils
     //ツールはすべて /home/<Linux ユーザー名>/nanotools の下にある (data/lib_install.bat がそこに入れる)
     public static class ToolsUtil
     {
-        public static readonly string ToolsDirectory = "/home/" + ExecuteProc.LinuxUserName().Trim() + "/nanotools";
+        public static readonly string ToolsDirectory = "/home/" + ExecuteProc.LinuxUserName() + "/nanotools";
 
         public static string BWApath => ToolsDirectory + "/bin/bwa";
         public static string CanuPath => ToolsDirectory + "/bin/canu";
