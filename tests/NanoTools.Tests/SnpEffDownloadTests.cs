@@ -15,8 +15,15 @@ namespace NanoTools.Tests
         {
             var currentDirectory = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Path.GetTempPath(); //プログラムのフォルダの外から起動したとき
-            var window = new SnpEffDownloadViewModel();
-            Environment.CurrentDirectory = currentDirectory;
+            SnpEffDownloadViewModel window;
+            try
+            {
+                window = new SnpEffDownloadViewModel();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = currentDirectory;
+            }
             var all = window.SnpEffDbList.Count;
             Assert.Contains(window.SnpEffDbList, d => d.Genome == "GRCh38.86");
             Assert.False(window.IsExecuteEnable);
