@@ -11,9 +11,9 @@ namespace NanoTools.Tests
     public class SetupTests
     {
         [Fact]
-        public void IsUbuntuDownlodedWhereTheShellAnswers()
+        public void IsUbuntuDownloadedWhereTheShellAnswers()
         {
-            Assert.True(ProvideTools.IsUbuntuDownloded());
+            Assert.True(ProvideTools.IsUbuntuDownloaded());
         }
 
         [Fact]

@@ -125,7 +125,7 @@ namespace NanoTools.ViewModels
 
         public override void ProcExecuteImplement()
         {
-            dat.ProcViewAsssembleCommands = "Program: canu " + "\n";
+            dat.ProcViewAssembleCommands = "Program: canu " + "\n";
             dat.IsAssemble = true;
 
             dat.OutDirectory = System.IO.Path.Combine(SaveDir, "assemble");

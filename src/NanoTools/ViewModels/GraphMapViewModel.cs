@@ -83,7 +83,7 @@ namespace NanoTools.ViewModels
         {
             dat.GraphMapEvalue = evalue;
             dat.GraphMapCpuCores = selectedCpuCores;
-            dat.GraphMapIsSrcular = isCircular;
+            dat.GraphMapIsCircular = isCircular;
         }
 
         public override void ProcExecuteImplement()

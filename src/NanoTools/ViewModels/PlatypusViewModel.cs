@@ -68,7 +68,7 @@ namespace NanoTools.ViewModels
         public override void SetParameterImplement()
         {
             dat.PlatypusCpuCore =  selectedCpuCores;
-            dat.PlatypusminReads = MinReads;
+            dat.PlatypusMinReads = MinReads;
         }
 
         public override void ProcExecuteImplement()

@@ -21,8 +21,8 @@ namespace NanoTools.ViewModels
         private ObservableCollection<string> type;
         public ObservableCollection<string> Type { get { return type; } set { SetProperty(ref type, value); } }
 
-        private const string QuarityNone = "";
-        private const string QuarityHigth = "high-quality";
+        private const string QualityNone = "";
+        private const string QualityHigh = "high-quality";
 
         private ObservableCollection<string> quality;
         public ObservableCollection<string> Quality { get { return quality; } set { SetProperty(ref quality, value); } }
@@ -67,10 +67,10 @@ namespace NanoTools.ViewModels
 
             quality = new ObservableCollection<string>()
             {
-                QuarityNone,
-                QuarityHigth
+                QualityNone,
+                QualityHigh
             };
-            selectedQuality = QuarityNone;
+            selectedQuality = QualityNone;
         }
 
         public override void CheckParameterImplement()
@@ -141,7 +141,7 @@ namespace NanoTools.ViewModels
                     var fastqDirLinux = ExecuteProc.WindowsPath2LinuxPath(fastqDir);
                     if (!Directory.Exists(fastqDir)) Directory.CreateDirectory(fastqDir);
                     separateFastqDirs.Add(fastqDir);
-                    commands.Add(PorechopCoomandArgsString(fastqFullPath, fastqDirLinux));
+                    commands.Add(PorechopCommandArgsString(fastqFullPath, fastqDirLinux));
                 }
             }
             dat.Commands = commands.ToArray();

@@ -16,7 +16,7 @@ namespace NanoTools.ViewModels
     class ProcessViewModel : ViewModelBase
     {
         protected Progress<ProgressInfo> progress;
-        protected double Progressstate;
+        protected double progressState;
         private string infoMessage;
         public string InfoMessage { get { return infoMessage; } set { SetProperty(ref infoMessage, value); } }
         protected string message;
@@ -89,8 +89,8 @@ namespace NanoTools.ViewModels
         private List<string> commands;
         private List<string> fastqTbd;
         private List<string> separateFastqDirs;
-        private List<string> bamsTdb;
-        private List<string> vcfsTdb;
+        private List<string> bamsTbd;
+        private List<string> vcfsTbd;
         private bool IsNanoporeIndexProcCompleted = false;
 
         private async Task ProcessAsync()
@@ -104,7 +104,7 @@ namespace NanoTools.ViewModels
                 if (!Directory.Exists(dat.OutDirectory)) Directory.CreateDirectory(dat.OutDirectory);
 
                 progress = new Progress<ProgressInfo>(e => {
-                    Progressstate = e.Value;
+                    progressState = e.Value;
                     Message = e.Message;
                 });
 
@@ -154,7 +154,7 @@ namespace NanoTools.ViewModels
             SaveDirectory = dat.OutDirectory;
             InfoMessage = string.Empty;
             if (dat.IsConvert) InfoMessage += dat.ProcViewConvertCommands + "\n\n";
-            if (dat.IsAssemble) InfoMessage += dat.ProcViewAsssembleCommands + "\n\n";
+            if (dat.IsAssemble) InfoMessage += dat.ProcViewAssembleCommands + "\n\n";
             if (dat.IsMapping) InfoMessage += dat.ProcViewMappingCommands + "\n\n";
             if (dat.IsDetect) InfoMessage += dat.ProcViewDetectCommands + "\n\n";
             if (dat.IsAnnotate) InfoMessage += dat.ProcViewAnnotateCommands + "\n\n";
@@ -203,7 +203,7 @@ namespace NanoTools.ViewModels
             }
             if (dat.IsNanoporeIndex && !IsNanoporeIndexProcCompleted)
             {
-                SeparateTrimCommand(PorechopCoomandArgsString);
+                SeparateTrimCommand(PorechopCommandArgsString);
                 dat.ProcViewConvertCommands += "    After this, more processing is conducted. " + "\n";
                 if (dat.IsAssemble) dat.ProcViewConvertCommands += "    ---- Assembly. " + "\n";
                 if (dat.IsMapping) dat.ProcViewConvertCommands += "    ---- Mapping. " + "\n";
@@ -220,7 +220,7 @@ namespace NanoTools.ViewModels
                     switch (dat.AssembleTool)
                     {
                         case "canu":
-                            dat.ProcViewAsssembleCommands = "Assembly tool: canu " + "\n";
+                            dat.ProcViewAssembleCommands = "Assembly tool: canu " + "\n";
                             AssembleCommand(CanuCommandArgsString);
                             break;
                     }
@@ -228,7 +228,7 @@ namespace NanoTools.ViewModels
                 if (dat.IsMapping)
                 {
                     if (!dat.IsConvert && !dat.IsAssemble) fastqTbd = dat.FastqFullpaths.ToList();
-                    bamsTdb = new List<string>();
+                    bamsTbd = new List<string>();
                     switch (dat.MappingTool)
                     {
                         case "BWA":
@@ -245,8 +245,8 @@ namespace NanoTools.ViewModels
 
                 if (dat.IsDetect)
                 {
-                    vcfsTdb = new List<string>();
-                    if (!dat.IsMapping) bamsTdb = dat.BamFullpaths.ToList();
+                    vcfsTbd = new List<string>();
+                    if (!dat.IsMapping) bamsTbd = dat.BamFullpaths.ToList();
                     switch (dat.DetectTool)
                     {
                         case "NanoSV":
@@ -270,7 +270,7 @@ namespace NanoTools.ViewModels
                 }
                 if (dat.IsAnnotate)
                 {
-                    if (!dat.IsDetect) vcfsTdb = dat.VcfFullpaths.ToList();
+                    if (!dat.IsDetect) vcfsTbd = dat.VcfFullpaths.ToList();
                     switch (dat.AnnotateTool)
                     {
                         case "snpEff":
@@ -335,7 +335,7 @@ namespace NanoTools.ViewModels
                     outdir, Path.GetFileNameWithoutExtension(fastq) + ".sam"));
                 commands.Add(CommandArgsString(fastqLinux, saveFile));
                 commands.Add(Sam2BamArgsString(saveFile, useCpuCores));
-                bamsTdb.Add(Path.Combine(Path.GetDirectoryName(saveFile), Path.GetFileNameWithoutExtension(saveFile) + ".bam"));
+                bamsTbd.Add(Path.Combine(Path.GetDirectoryName(saveFile), Path.GetFileNameWithoutExtension(saveFile) + ".bam"));
             }
         }
         private string OutVcfFile(string outdir, string bamFile)
@@ -346,7 +346,7 @@ namespace NanoTools.ViewModels
         {
             var outdir = Path.Combine(dat.SaveDirectory, "vcfs");
             if (!Directory.Exists(outdir)) Directory.CreateDirectory(outdir);
-            foreach (var bamfile in bamsTdb)
+            foreach (var bamfile in bamsTbd)
             {
                 string sortBamFile = string.Empty;
                 var sortCommand = BamSortArgsString(bamfile, out sortBamFile);
@@ -355,25 +355,25 @@ namespace NanoTools.ViewModels
                 commands.Add(sortCommand);
                 commands.Add(idxCommand);
                 commands.Add(CommandArgsString(sortBamFile, outfile));
-                vcfsTdb.Add(outfile);
+                vcfsTbd.Add(outfile);
             }
         }
         private void DetectCommandSNVSniffer()
         {
             var outdir = Path.Combine(dat.SaveDirectory, "vcfs");
             if (!Directory.Exists(outdir)) Directory.CreateDirectory(outdir);
-            foreach (var bamfile in bamsTdb)
+            foreach (var bamfile in bamsTbd)
             {
-                string datfile = string.Empty;
+                string samHeaderFile = string.Empty;
                 string sortFile = string.Empty;
                 var outfile = OutVcfFile(outdir, bamfile);
                 var sortCommand = BamSortArgsString(bamfile, out sortFile);
-                var samheaderCommand = SamHeaderArgsString(sortFile, out datfile);
+                var samheaderCommand = SamHeaderArgsString(sortFile, out samHeaderFile);
                 commands.Add(sortCommand);
                 commands.Add(samheaderCommand);
 
-                commands.Add(SNVSnifferCommandArgsString(sortFile, datfile, outfile));
-                vcfsTdb.Add(outfile);
+                commands.Add(SNVSnifferCommandArgsString(sortFile, samHeaderFile, outfile));
+                vcfsTbd.Add(outfile);
             }
         }
         private void AnnotateCommand(CommandFunc CommandArgsString, string annotateDat = "")
@@ -381,7 +381,7 @@ namespace NanoTools.ViewModels
             annotateDat = string.IsNullOrWhiteSpace(annotateDat) ? "_annotate" : "_" + annotateDat;
             var outdir = Path.Combine(dat.SaveDirectory, "annotate");
             if (!Directory.Exists(outdir)) Directory.CreateDirectory(outdir);
-            foreach (var vcfFile in vcfsTdb)
+            foreach (var vcfFile in vcfsTbd)
             {
                 var vcfFileLinux = ExecuteProc.WindowsPath2LinuxPath(vcfFile);
                 var saveFile = ExecuteProc.WindowsPath2LinuxPath(Path.Combine(

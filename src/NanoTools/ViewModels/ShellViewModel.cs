@@ -33,12 +33,12 @@ namespace NanoTools.ViewModels
             MenuViewCommand = new DelegateCommand(() =>
              {
                  var commonDat = new CommonDat();
-                 var parameterus = new NavigationParameters();
-                 parameterus.Add("Parameters", commonDat);
+                 var parameters = new NavigationParameters();
+                 parameters.Add("Parameters", commonDat);
                  
-                 RegionManager.RequestNavigate("MainRegion", "MenuView", parameterus);
+                 RegionManager.RequestNavigate("MainRegion", "MenuView", parameters);
 
-                 RegionManager.RequestNavigate("SideRegion", "SideMenuView", parameterus);
+                 RegionManager.RequestNavigate("SideRegion", "SideMenuView", parameters);
              });
                         
             LogOpenCommand = new DelegateCommand(() => {
@@ -53,7 +53,7 @@ namespace NanoTools.ViewModels
         private void IsToolInstalled()
         {
             // wsl-ubuntu
-            if (!ProvideTools.IsUbuntuDownloded())
+            if (!ProvideTools.IsUbuntuDownloaded())
             {
                 WslInstallViewModel wslViewModel = new WslInstallViewModel();
                 WslInstallView view = new WslInstallView()

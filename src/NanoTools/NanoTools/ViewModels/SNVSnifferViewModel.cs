@@ -62,15 +62,15 @@ namespace NanoTools.ViewModels
             {
                 case MinCoverName:
                     {
-                        var MinCoverFill = value == null ? null : value.ToString().Trim();
-                        if (string.IsNullOrWhiteSpace(MinCoverFill))
+                        var fill = value == null ? null : value.ToString().Trim();
+                        if (string.IsNullOrWhiteSpace(fill))
                         {
                             RemoveError(propertyName);
                         }
                         else
                         {
                             int cnt;
-                            if (!Int32.TryParse(MinCoverFill, out cnt))
+                            if (!Int32.TryParse(fill, out cnt))
                             {
                                 AddError(propertyName, "Not numeric value. ");
                             }
@@ -171,15 +171,15 @@ namespace NanoTools.ViewModels
             List<string> commands = new List<string>();
             foreach(string input in dat.BamFullpaths)
             {
-                string outPileClustFullpath = string.Empty;
+                string outSamHeaderFullpath = string.Empty;
                 string inBAMsubFullpath = ExecuteProc.WindowsPath2LinuxPath(input);
                 string outBAMsubFullpath = string.Empty;
                 string outVcfFullpath = ExecuteProc.WindowsPath2LinuxPath(System.IO.Path.Combine(dat.OutDirectory, System.IO.Path.GetFileNameWithoutExtension(inBAMsubFullpath) + ".vcf"));
                 string bamsortcommand = BamSortArgsString(inBAMsubFullpath, out outBAMsubFullpath, "1");
-                string samtoolscommand = SamHeaderArgsString(outBAMsubFullpath, out outPileClustFullpath);
+                string samHeaderCommand = SamHeaderArgsString(outBAMsubFullpath, out outSamHeaderFullpath);
                 commands.Add(bamsortcommand);
-                commands.Add(samtoolscommand);
-                commands.Add(SNVSnifferCommandArgsString(outBAMsubFullpath, outPileClustFullpath, outVcfFullpath));
+                commands.Add(samHeaderCommand);
+                commands.Add(SNVSnifferCommandArgsString(outBAMsubFullpath, outSamHeaderFullpath, outVcfFullpath));
                 dat.Commands = commands.ToArray();
             }
         }

@@ -253,7 +253,7 @@ namespace NanoTools.ViewModels.Common
             dat.IsNanoporeIndex = false;
             dat.ProcViewMappingCommands = string.Empty;
             dat.ProcViewAnnotateCommands = string.Empty;
-            dat.ProcViewAsssembleCommands = string.Empty;
+            dat.ProcViewAssembleCommands = string.Empty;
             dat.ProcViewConvertCommands = string.Empty;
             dat.ProcViewDetectCommands = string.Empty;
         }
@@ -341,7 +341,7 @@ namespace NanoTools.ViewModels.Common
         }
 
         //porechop
-        protected string PorechopCoomandArgsString(string fastqPath, string outDir)
+        protected string PorechopCommandArgsString(string fastqPath, string outDir)
         {
             List<string> args = new List<string>();
             args.Add(ToolsUtil.PorechopPath);
@@ -407,7 +407,7 @@ namespace NanoTools.ViewModels.Common
             args.Add(ToolsUtil.GraphmapPath);
             args.Add("align");
             args.Add("-t " + dat.GraphMapCpuCores);
-            if (dat.GraphMapIsSrcular) args.Add("-C");
+            if (dat.GraphMapIsCircular) args.Add("-C");
             args.Add("-r " + dat.ReferenceFastaLinuxPath);
             args.Add("--fly-index");
 
@@ -463,7 +463,7 @@ namespace NanoTools.ViewModels.Common
         protected string PlatypusCommandArgsString(string sortedBam, string outVcf)
         {
             int.TryParse(dat.PlatypusCpuCore, out int cpu);
-            int.TryParse(dat.PlatypusminReads, out int minReads);
+            int.TryParse(dat.PlatypusMinReads, out int minReads);
 
             List<string> args = new List<string>();
             args.Add("export LD_LIBRARY_PATH=/home/" + ExecuteProc.LinuxUserName().Trim() + "/nanotools/samtools/lib; ");

@@ -8,7 +8,7 @@ namespace NanoTools.Proc.Approbate
     public static class ProvideTools
     {
         //Linux のシェルが答えるか
-        public static bool IsUbuntuDownloded()
+        public static bool IsUbuntuDownloaded()
         {
             try
             {

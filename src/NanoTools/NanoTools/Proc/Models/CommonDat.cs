@@ -42,7 +42,7 @@ namespace NanoTools.Proc.Models
 
         #region 実行画面の表示
         public string ProcViewConvertCommands { get; set; }
-        public string ProcViewAsssembleCommands { get; set; }
+        public string ProcViewAssembleCommands { get; set; }
         public string ProcViewMappingCommands { get; set; }
         public string ProcViewDetectCommands { get; set; }
         public string ProcViewAnnotateCommands { get; set; }
@@ -62,11 +62,11 @@ namespace NanoTools.Proc.Models
         public string BwaCpuCore { get; set; }
         public string GraphMapCpuCores { get; set; }
         public string GraphMapEvalue { get; set; }
-        public bool GraphMapIsSrcular { get; set; }
+        public bool GraphMapIsCircular { get; set; }
         public string SnifflesCpuCores { get; set; }
         public string NanoSvCpuCores { get; set; }
         public string PlatypusCpuCore { get; set; }
-        public string PlatypusminReads { get; set; }
+        public string PlatypusMinReads { get; set; }
         public string SNVSnifferMinCover { get; set; }
         public string SNVSnifferMinAlleleFreq { get; set; }
         public string SNVSnifferMinPvalue { get; set; }
