@@ -24,7 +24,7 @@ namespace NanoTools.ViewModels
 
             this.CpuCore = this.CpuCoreCollection();
 
-            this.SelectedCpuCores = "2";
+            this.SelectedCpuCores = DefaultUseCpu;
             this.IsBatch = true;
         }
         public override void CheckParameterImplement()

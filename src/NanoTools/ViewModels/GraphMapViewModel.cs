@@ -32,7 +32,7 @@ namespace NanoTools.ViewModels
 
             this.CpuCore = this.CpuCoreCollection();
 
-            this.selectedCpuCores = "2";
+            this.selectedCpuCores = DefaultUseCpu;
             this.isBatch = true;
             this.IsCircular = false;
             this.evalue = "0.001";

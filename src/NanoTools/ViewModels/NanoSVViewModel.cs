@@ -17,7 +17,7 @@ namespace NanoTools.ViewModels
             NanoSVBackCommand = BackCommand;
             NanoSVNextCommand = ExecuteCommand;
             CpuCore = CpuCoreCollection();
-            selectedCpuCores = "2";
+            selectedCpuCores = DefaultUseCpu;
         }
 
         public override void CheckParameterImplement()

@@ -21,7 +21,7 @@ namespace NanoTools.ViewModels
             PlatypusBackCommand = BackCommand;
             PlatypusNextCommand = ExecuteCommand;
             CpuCore = CpuCoreCollection();
-            selectedCpuCores = "2";
+            selectedCpuCores = DefaultUseCpu;
             MinReads = "2";
         }
 

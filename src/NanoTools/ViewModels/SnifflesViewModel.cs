@@ -19,7 +19,7 @@ namespace NanoTools.ViewModels
             SnifflesNextCommand = ExecuteCommand;
 
             CpuCore = CpuCoreCollection();
-            selectedCpuCores = "2";
+            selectedCpuCores = DefaultUseCpu;
         }
 
         public DelegateCommand SnifflesNextCommand { get; }
