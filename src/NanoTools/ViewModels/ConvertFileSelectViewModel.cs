@@ -28,8 +28,7 @@ namespace NanoTools.ViewModels
 
         public override void CheckParameterImplement()
         {
-            var flag = ConvertFast5SelectValidateProperty(FoldersName, folders);
-            if (flag)
+            if (ConvertFast5SelectValidateProperty(FoldersName, folders))
             {
                 RemoveError(FoldersName);
             }
@@ -41,20 +40,20 @@ namespace NanoTools.ViewModels
 
         protected bool ConvertFast5SelectValidateProperty(string propertyName, object value)
         {
-            var flag = false;
+            var isIncludeFast5 = false;
             switch (propertyName)
             {
                 case FoldersName:
                     if (IsFolderListNoneValidateProperty(propertyName, (ObservableCollection<string>)value))
                     {
-                        flag = IsIncludeFast5((ObservableCollection<string>)value);
+                        isIncludeFast5 = IsIncludeFast5((ObservableCollection<string>)value);
                     }
                     break;
                 default:
                     break;
             }
 
-            return flag;
+            return isIncludeFast5;
         }
 
         protected bool IsIncludeFast5(ObservableCollection<string> folders)
@@ -72,7 +71,7 @@ namespace NanoTools.ViewModels
         public override void SetParameterImplement()
         {
             dat.ConvertTool = selectedTool;
-            dat.Fast5Fullpaths = Folders.ToArray<string>();
+            dat.Fast5Fullpaths = Folders.ToArray();
             dat.IsNanoporeIndex = isNanoporeIndex;
         }
 

@@ -83,7 +83,7 @@ namespace NanoTools.ViewModels
 
         public override void ProcExecuteImplement()
         {
-            var t = ProcessAsync();
+            _ = ProcessAsync();
 
         }
         private List<string> commands;
@@ -165,7 +165,7 @@ namespace NanoTools.ViewModels
 
         protected void CallEndProc()
         {
-            var ret = MessageBox.Show("処理が終了しました。", "Process end.");
+            MessageBox.Show("処理が終了しました。", "Process end.");
             if (Directory.Exists(dat.OutDirectory)) System.Diagnostics.Process.Start(dat.OutDirectory);
 
             IsCancelEnable = false;

@@ -51,7 +51,7 @@ namespace NanoTools.ViewModels
             snpEffDbList = _snpEffDbList;
 
             IsExecuteEnable = false;
-            // commmand
+            // command
             CloseWindowCommand = new DelegateCommand(CloseWindow);
             OpenUrlCommand = new DelegateCommand(OpenUrl);
             ClearCommand = new DelegateCommand(ClearList);
@@ -183,7 +183,7 @@ namespace NanoTools.ViewModels
 
             var commandArgs = CommandArgsString(selectSnpEffName.Genome);
 
-            var result = DownloadDatabase (commandArgs);
+            _ = DownloadDatabase(commandArgs);
         }
 
         protected async Task<string> DownloadDatabase(string args)
@@ -206,8 +206,8 @@ namespace NanoTools.ViewModels
 
         protected void CallProcEnd()
         {
-            var endResult = MessageBox.Show("処理が終了しました。",
-                                            "download end.");
+            MessageBox.Show("処理が終了しました。",
+                            "download end.");
             ClearList();
             IsCloseEnable = true;
         }
@@ -225,8 +225,7 @@ namespace NanoTools.ViewModels
             commands.Add("-v");
             commands.Add(dbName);
 
-            var args = string.Join(" ", commands);
-            return args;
+            return string.Join(" ", commands);
         }
 
         public override void SetParameterImplement()

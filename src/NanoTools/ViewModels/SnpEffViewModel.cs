@@ -24,7 +24,7 @@ namespace NanoTools.ViewModels
             SnpEffDownloadCommand = new DelegateCommand(AddSnpEffData);
 
             SnpEffData = SetSnpEffData();
-            IsExecuteEnable = SnpEffData.Count > 0 ? true : false;
+            IsExecuteEnable = SnpEffData.Count > 0;
         }
 
         public DelegateCommand SnpEffNextCommand { get; }
@@ -123,9 +123,7 @@ namespace NanoTools.ViewModels
 
         protected void SnpEffValidateProperty(string propertyName, object value)
         {
-            var checkPropertyName = propertyName;
-
-            if (checkPropertyName != SelectedSnpEffDataName)
+            if (propertyName != SelectedSnpEffDataName)
             {
                 return;
             }

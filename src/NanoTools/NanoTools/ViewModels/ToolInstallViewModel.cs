@@ -19,12 +19,12 @@ namespace NanoTools.ViewModels
         private void LibInstall()
         {
             string initPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "init_ubuntu.bat");
-            var initpid = ExecuteProc.CallBatch(initPath);
+            ExecuteProc.CallBatch(initPath);
             string batPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "lib_install.bat");
-            var pid = ExecuteProc.CallBatch(batPath);
+            ExecuteProc.CallBatch(batPath);
             var title = "tools installed.";
             var message = "ツールのインストールが終了しました。";
-            MessageBoxResult result = MessageBox.Show(message, title);
+            MessageBox.Show(message, title);
             CloseWindow();
         }
 

@@ -19,10 +19,10 @@ namespace NanoTools.ViewModels
         private void WslInstall()
         {
             string batPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "WSLsetup.bat");
-            var pid = ExecuteProc.CallBatch(batPath);
+            ExecuteProc.CallBatch(batPath);
             var title = "tools installed.";
             var message = "Windows Subsystem for Linux のインストールが終了しました。\n有効にするために再起動が必要です。";
-            MessageBoxResult result = MessageBox.Show(message, title);
+            MessageBox.Show(message, title);
             CloseWindow();
         }
         private void DocOpen()

@@ -265,7 +265,7 @@ namespace NanoTools.ViewModels.Common
                 AddError(propertyName, "file is not select?");
                 return false;
             }
-            if ((SelectedFiles.Where(f => !(string.IsNullOrEmpty(f ?.FullPath))).ToArray()).Count() == 0)
+            if (!SelectedFiles.Any(f => !string.IsNullOrEmpty(f?.FullPath)))
             {
                 AddError(propertyName, "file is not select?");
                 return false;
@@ -282,7 +282,7 @@ namespace NanoTools.ViewModels.Common
                 AddError(propertyName, "file is not select?");
                 return false;
             }
-            if ((SelectedFiles.Count ) == 0)
+            if (SelectedFiles.Count == 0)
             {
                 AddError(propertyName, "file is not select?");
                 return false;
