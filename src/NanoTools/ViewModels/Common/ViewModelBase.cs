@@ -466,7 +466,7 @@ namespace NanoTools.ViewModels.Common
             int.TryParse(dat.PlatypusMinReads, out int minReads);
 
             List<string> args = new List<string>();
-            args.Add("export LD_LIBRARY_PATH=/home/" + ExecuteProc.LinuxUserName().Trim() + "/nanotools/samtools/lib; ");
+            args.Add("export LD_LIBRARY_PATH=" + ToolsUtil.ToolsDirectory + "/samtools/lib; ");
             args.Add(ToolsUtil.Python2Path);
             args.Add(ToolsUtil.PlatypusPath);
             args.Add("callVariants");
